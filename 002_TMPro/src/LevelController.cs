@@ -1,9 +1,11 @@
 using System;
 using Cinemachine;
+using VelraVel.Common.Runtime.Attributes;
 using VelraVel.Common.Runtime.Singletons;
 using UnityEngine;
 using UnityEngine.Events;
 
+[Singleton(SingletonAttribute.Type.ExistsInScene, DestroyOnLoad = true)]
 public class LevelController : BaseGameobjectSingleton<LevelController>
 {
     [Serializable]
@@ -68,7 +70,7 @@ public class LevelController : BaseGameobjectSingleton<LevelController>
         {
             // A final ring passed when the plane is not active does not finish the level, and the
             // remaining-ring event is skipped too.
-            if (_planeController != null && _planeController.Status != PlaneStatus.ACTIVE) return;
+            if (_planeController != null && _planeController.Status != PlaneController.PlaneStatus.Flying) return;
             Timer.Pause();
             _onLevelComplete.Invoke();
         }

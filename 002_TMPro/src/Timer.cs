@@ -1,4 +1,4 @@
-using VelraVel.Common.Runtime.Extensions;
+using VelraVel.Common.Runtime.ExtensionMethods;
 using VelraVel.Common.Runtime.Singletons;
 using System;
 using System.Collections.Generic;
