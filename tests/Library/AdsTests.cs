@@ -1,0 +1,114 @@
+using System;
+using System.Collections.Generic;
+using GoogleMobileAds;
+using GoogleMobileAds.Api;
+using UnityEngine;
+using VelraVel.Common.Runtime.Ads.Admob;
+using Xunit;
+
+namespace Tests.Library
+{
+    // AdmobAdsManager and AdvertManager live for the whole process: each test starts the game afresh
+    // with no ad open and ads served.
+    public class AdsTests
+    {
+        private static AdmobAdsManager Ads => AdmobAdsManager.Instance;
+
+        public AdsTests()
+        {
+            AdsHost.NoFill = false;
+            AdsHost.Close();
+            StartGame();
+        }
+
+        private static void StartGame()
+        {
+            EngineHost.Reset();
+            EngineHost.RegisterScene(0, "Empty", () => { });
+            EngineHost.Start(typeof(AdvertManager).Assembly);
+        }
+
+        [Fact]
+        public void L3_game_start_loads_both_ads_with_the_test_devices()
+        {
+            AdsHost.NoFill = true;
+            Ads.LoadInterstitial();
+            Ads.LoadRewardedInterstitial();
+            AdsHost.NoFill = false;
+            Assert.False(Ads.IsInterstitialReady() || Ads.IsRewardedInterstitialReady());
+
+            StartGame();
+            Assert.True(Ads.IsInterstitialReady() && Ads.IsRewardedInterstitialReady());
+            Assert.Equal(new[] { "FADFC65ED9FB2915E973C71E37F437AC", "ff454d27ffe6e94b4c770db103cbf548" },
+                AdsHost.LastRequest.TestDevices);
+        }
+
+        [Fact]
+        public void L3_shows_the_loaded_interstitial_and_reloads_it_on_close()
+        {
+            Ads.ShowInterstitial();
+            Assert.Equal("interstitial", AdsHost.OpenAd);
+            Assert.False(Ads.IsInterstitialReady());
+            AdsHost.Close();
+            Assert.Null(AdsHost.OpenAd);
+            Assert.True(Ads.IsInterstitialReady());
+        }
+
+        [Fact]
+        public void L3_reports_a_failed_load_and_shows_nothing_unloaded()
+        {
+            string message = null;
+            EventHandler<AdmobAdsFailedToLoadEventArgs> failed = (sender, e) => message = e.Message;
+            Ads.OnInterstitialAdFailedToLoad += failed;
+            AdsHost.NoFill = true;
+            Ads.ShowInterstitial();
+            AdsHost.Close();
+            Ads.OnInterstitialAdFailedToLoad -= failed;
+            Assert.Equal("No fill.", message);
+            Ads.ShowInterstitial();
+            Assert.Null(AdsHost.OpenAd);
+        }
+
+        [Fact]
+        public void L7_MobileAds_Initialize_hands_the_app_id_to_the_client()
+        {
+            MobileAds.Initialize("ca-app-pub-0000000000000000~0000000000");
+            Assert.Equal("ca-app-pub-0000000000000000~0000000000", AdsHost.AppId);
+        }
+
+        [Fact]
+        public void AdvertManager_shows_a_due_interstitial_then_none_within_the_delay()
+        {
+            EngineHost.Run(11f); // due, whenever an earlier test closed one
+            bool goneOn = false;
+            AdvertManager.Instance.ShowInterstitial(false, () => goneOn = true);
+            Assert.Equal("interstitial", AdsHost.OpenAd);
+            AdsHost.Close();
+            Assert.False(goneOn);
+            EngineHost.Step();
+            Assert.True(goneOn);
+
+            goneOn = false;
+            AdvertManager.Instance.ShowInterstitial(false, () => goneOn = true);
+            Assert.True(goneOn);
+            Assert.Null(AdsHost.OpenAd);
+        }
+
+        [Fact]
+        public void AdvertManager_rewards_only_an_ad_watched_to_its_end()
+        {
+            var results = new List<bool>();
+            AdvertManager.Instance.ShowRewardedInterstitial(results.Add);
+            Assert.Equal("rewarded", AdsHost.OpenAd);
+            AdsHost.Watch();
+            EngineHost.Step();
+            AdvertManager.Instance.ShowRewardedInterstitial(results.Add);
+            AdsHost.NoFill = true;
+            AdsHost.Close(); // closed early, and the reload finds no ad
+            EngineHost.Step();
+            AdvertManager.Instance.ShowRewardedInterstitial(results.Add);
+            Assert.Equal(new[] { true, false, false }, results);
+            Assert.Null(AdsHost.OpenAd);
+        }
+    }
+}

@@ -1,0 +1,86 @@
+using System.Reflection;
+using DG.Tweening;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Tests.Library
+{
+    public class TweenTests
+    {
+        public TweenTests()
+        {
+            EngineHost.Reset();
+            DOTween.defaultAutoPlay = AutoPlay.None;
+            DOTween.defaultAutoKill = false;
+        }
+
+        private static void Set(object target, string field, object value)
+        {
+            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+        }
+
+        [Fact]
+        public void NotificationTween_slides_in_holds_slides_out_and_a_click_freezes_it()
+        {
+            var canvas = new GameObject("Canvas", typeof(RectTransform)).GetComponent<RectTransform>();
+            canvas.sizeDelta = new Vector2(1000, 500);
+            var go = new GameObject("Notification");
+            go.SetActive(false);
+            var notification = go.AddComponent<NotificationTween>();
+            var rect = go.GetComponent<RectTransform>();
+            rect.anchorMin = new Vector2(0.2f, 0);
+            rect.anchorMax = new Vector2(0.8f, 1);
+            Set(notification, "_canvasRectTransform", canvas);
+            Set(notification, "_tweenShowEase", Ease.OutQuad);
+            Set(notification, "_tweenHideEase", Ease.InQuad);
+            Set(notification, "_tweenDuration", 0.5f);
+            Set(notification, "_pauseDuration", 1.0f);
+            go.SetActive(true);
+
+            EngineHost.Step();
+            Assert.Equal(-600, rect.anchoredPosition.x, 3);
+
+            notification.Show();
+            EngineHost.Run(0.3f);
+            Assert.InRange(rect.anchoredPosition.x, -599, -1);
+            EngineHost.Run(1.0f);
+            Assert.Equal(0, rect.anchoredPosition.x, 3);
+            EngineHost.Run(0.8f);
+            Assert.Equal(-600, rect.anchoredPosition.x, 3);
+
+            notification.Show();
+            EngineHost.Run(0.3f);
+            float x = rect.anchoredPosition.x;
+            go.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(0, Time.timeScale);
+            Time.timeScale = 1;
+            EngineHost.Run(0.5f);
+            Assert.Equal(x, rect.anchoredPosition.x);
+
+            notification.ForceHide();
+            Assert.Equal(-600, rect.anchoredPosition.x, 3);
+        }
+
+        [Fact]
+        public void PlayBackwards_returns_to_the_start_and_incremental_loops_keep_adding()
+        {
+            float value = 0.25f, turns = 0;
+            int completes = 0, rewinds = 0;
+            Tween fade = DOTween.To(() => value, v => value = v, 1, 1).SetEase(Ease.Linear)
+                .OnComplete(() => completes++).OnRewind(() => rewinds++);
+            DOTween.To(() => turns, v => turns = v, 1, 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental).Play();
+
+            fade.PlayForward();
+            EngineHost.Run(1.1f);
+            Assert.Equal((1f, 1, 0), (value, completes, rewinds));
+
+            fade.PlayBackwards();
+            EngineHost.Run(0.5f);
+            Assert.Equal(0.625f, value, 3);
+            EngineHost.Run(0.6f);
+            Assert.Equal((0.25f, 1, 1), (value, completes, rewinds));
+            Assert.Equal(2.2f, turns, 3);
+        }
+    }
+}
