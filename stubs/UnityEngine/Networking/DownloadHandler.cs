@@ -5,7 +5,7 @@ namespace UnityEngine.Networking
 {
     public class DownloadHandler
     {
-        internal byte[] data;
+        internal byte[] data { get; set; }
 
         public string text
         {
