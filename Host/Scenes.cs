@@ -1,5 +1,4 @@
 // Stands in for the Unity editor's saved scenes of the build: each builder makes what its scene file holds.
-using System;
 using Cinemachine;
 using DG.Tweening;
 using Rewired.ComponentControls;
@@ -248,8 +247,6 @@ internal static class Scenes
     // A blank placeholder for a sound the art would give.
     private static AudioClip Clip(string name)
     {
-        AudioClip clip = (AudioClip) Activator.CreateInstance(typeof(AudioClip), true);
-        clip.name = name;
-        return clip;
+        return AudioClip.Create(name, 1, 1, 44100, false);
     }
 }

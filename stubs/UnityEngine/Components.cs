@@ -1,4 +1,4 @@
-// Stand-in for Unity's plain components and assets: Animator, AudioSource, AudioClip, Camera, Sprite, Texture.
+// Stand-in for Unity's plain components and assets: Animator, AudioSource, AudioClip, Camera, Texture.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -44,13 +44,6 @@ namespace UnityEngine
 
     public class Camera : Behaviour
     {
-    }
-
-    public class Sprite : Object
-    {
-        private Sprite()
-        {
-        }
     }
 
     public class Texture : Object

@@ -230,7 +230,6 @@ namespace UnityEngine
         }
 
         public static Color white => new Color(1, 1, 1, 1);
-        public static Color black => new Color(0, 0, 0, 1);
         public static Color clear => new Color(0, 0, 0, 0);
 
         public static void RGBToHSV(Color c, out float h, out float s, out float v)

@@ -17,7 +17,6 @@ namespace UnityEngine
         public float alpha { get; set; } = 1;
         public bool interactable { get; set; } = true;
         public bool blocksRaycasts { get; set; } = true;
-        public bool ignoreParentGroups { get; set; }
     }
 
     /// <summary>The colour a Graphic is drawn with on top of its own; CrossFadeAlpha fades its alpha.</summary>
@@ -64,7 +63,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get => m_Color; set => m_Color = value; }
         public CanvasRenderer canvasRenderer => GetComponent<CanvasRenderer>();
-        public RectTransform rectTransform => transform as RectTransform;
 
         /// <summary>Fades the canvas renderer's alpha over the duration (at once when 0 or inactive).</summary>
         public virtual void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale)
@@ -106,7 +104,6 @@ namespace UnityEngine.UI
         {
         }
 
-        public Sprite sprite { get; set; }
         public float fillAmount { get => _fillAmount; set => _fillAmount = Mathf.Clamp01(value); }
     }
 
@@ -177,11 +174,6 @@ namespace UnityEngine.UI
                 if (groups.Any(g => !g.interactable))
                 {
                     return false;
-                }
-
-                if (groups.Any(g => g.ignoreParentGroups))
-                {
-                    break;
                 }
             }
 

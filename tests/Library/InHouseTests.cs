@@ -17,7 +17,7 @@ using Xunit;
 // One engine run and one manager for the class: a destroyed manager stays disposed for the process.
 public sealed class InHouseFixture : IDisposable
 {
-    public const string Target = "https://play.google.com/store/apps/details?id=com.velravel.blocks";
+    public const string Target = "https://store.example/apps/com.velravel.blocks";
     public readonly PromotionServer.Server Server;
     public InHouseBanner Banner;
 

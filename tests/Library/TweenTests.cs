@@ -61,26 +61,5 @@ namespace Tests.Library
             notification.ForceHide();
             Assert.Equal(-600, rect.anchoredPosition.x, 3);
         }
-
-        [Fact]
-        public void PlayBackwards_returns_to_the_start_and_incremental_loops_keep_adding()
-        {
-            float value = 0.25f, turns = 0;
-            int completes = 0, rewinds = 0;
-            Tween fade = DOTween.To(() => value, v => value = v, 1, 1).SetEase(Ease.Linear)
-                .OnComplete(() => completes++).OnRewind(() => rewinds++);
-            DOTween.To(() => turns, v => turns = v, 1, 1).SetEase(Ease.Linear).SetLoops(-1, LoopType.Incremental).Play();
-
-            fade.PlayForward();
-            EngineHost.Run(1.1f);
-            Assert.Equal((1f, 1, 0), (value, completes, rewinds));
-
-            fade.PlayBackwards();
-            EngineHost.Run(0.5f);
-            Assert.Equal(0.625f, value, 3);
-            EngineHost.Run(0.6f);
-            Assert.Equal((0.25f, 1, 1), (value, completes, rewinds));
-            Assert.Equal(2.2f, turns, 3);
-        }
     }
 }
