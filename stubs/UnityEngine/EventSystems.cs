@@ -125,7 +125,6 @@ namespace UnityEngine.EventSystems
         public delegate void EventFunction<T1>(T1 handler, BaseEventData eventData);
 
         public static EventFunction<IPointerClickHandler> pointerClickHandler { get; } = (h, e) => h.OnPointerClick((PointerEventData)e);
-        public static EventFunction<IPointerDownHandler> pointerDownHandler { get; } = (h, e) => h.OnPointerDown((PointerEventData)e);
         public static EventFunction<IDragHandler> dragHandler { get; } = (h, e) => h.OnDrag((PointerEventData)e);
 
         /// <summary>Calls every handler on the object itself (scripts only while active and enabled); true if any.</summary>

@@ -33,7 +33,6 @@ namespace UnityEngine.SceneManagement
         public string name => _data?.Name;
         public bool isLoaded => _data != null && _data.Loaded;
         public bool IsValid() => _data != null;
-        public GameObject[] GetRootGameObjects() => _data?.Roots.ToArray() ?? new GameObject[0];
     }
 
     public static class SceneManager

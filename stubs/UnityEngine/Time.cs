@@ -48,15 +48,6 @@ namespace UnityEngine
         LeftArrow = 276
     }
 
-    public enum TouchPhase
-    {
-        Began,
-        Moved,
-        Stationary,
-        Ended,
-        Canceled
-    }
-
     public enum DeviceOrientation
     {
         Unknown,
@@ -71,7 +62,6 @@ namespace UnityEngine
     public struct Touch
     {
         public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
     }
 
     public static class Input
