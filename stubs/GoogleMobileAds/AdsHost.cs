@@ -38,11 +38,19 @@ namespace GoogleMobileAds
 			close?.Invoke();
 		}
 		
-		// Called by the ads: records the request and gives the load's error, null when an ad is served.
-		internal static string Serve( AdRequest request )
+		// Called by the ads: records the request, sets the ad's loaded state, then raises its loaded or failed event.
+		internal static void Load( object ad, AdRequest request, Action<bool> setLoaded, EventHandler<EventArgs> loaded, EventHandler<AdFailedToLoadEventArgs> failed )
 		{
 			LastRequest = request;
-			return NoFill ? "No fill." : null;
+			setLoaded( !NoFill );
+			if ( NoFill )
+			{
+				failed?.Invoke( ad, new AdFailedToLoadEventArgs { Message = "No fill." } );
+			}
+			else
+			{
+				loaded?.Invoke( ad, EventArgs.Empty );
+			}
 		}
 		
 		// Called by the ads when shown.

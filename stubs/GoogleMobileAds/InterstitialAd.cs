@@ -19,16 +19,7 @@ namespace GoogleMobileAds.Api
 		
 		public void LoadAd( AdRequest request )
 		{
-			string error = AdsHost.Serve( request );
-			_loaded = error == null;
-			if ( _loaded )
-			{
-				OnAdLoaded?.Invoke( this, EventArgs.Empty );
-			}
-			else
-			{
-				OnAdFailedToLoad?.Invoke( this, new AdFailedToLoadEventArgs { Message = error } );
-			}
+			AdsHost.Load( this, request, loaded => _loaded = loaded, OnAdLoaded, OnAdFailedToLoad );
 		}
 		
 		public bool IsLoaded()
