@@ -132,14 +132,20 @@ public class InHouseTests : IClassFixture<InHouseFixture>
     }
 
     [Fact]
-    public void ABannerShowsItsSizeAndOpensItsTargetOnClick()
+    public void ABannerShowsOnlyItsSizeAndOpensItsTargetOnClick()
     {
         Set(Manager, "_gameIdentifier", "com.velravel.rings");
         SceneManager.LoadScene(1, LoadSceneMode.Additive);
         RunUntil(() => _fixture.Banner != null && _fixture.Banner.GetComponent<RawImage>().texture != null);
-        Texture texture = _fixture.Banner.GetComponent<RawImage>().texture;
+        RawImage image = _fixture.Banner.GetComponent<RawImage>();
+        Texture texture = image.texture;
         Assert.Equal((320, 100), (texture.width, texture.height));
         Assert.Equal(3.2f, _fixture.Banner.GetComponent<AspectRatioFitter>().aspectRatio);
+        Load("com.velravel.rings", AdSize.MediumRectangle, out _);
+        Assert.Same(texture, image.texture);
+        Load("com.velravel.rings", AdSize.LargeMobileBanner, out _);
+        Assert.NotSame(texture, image.texture);
+        Assert.Equal((320, 100), (image.texture.width, image.texture.height));
         StringWriter output = new StringWriter();
         TextWriter console = Console.Out;
         Console.SetOut(output);

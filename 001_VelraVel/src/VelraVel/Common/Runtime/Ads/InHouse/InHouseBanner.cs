@@ -70,7 +70,7 @@ namespace VelraVel.Common.Runtime.Ads.InHouse
 
 		private void OnEnable()
 		{
-			// Listens for every size, so a load of another size also replaces this banner's image.
+			// Raised for every size; Setup shows only this banner's own.
 			InHouseAdsManager.Instance.OnAdLoadedEvent.AddListener( Setup );
 			
 			if ( InHouseAdsManager.Instance.IsAdReady( _adSize ) )
@@ -96,6 +96,11 @@ namespace VelraVel.Common.Runtime.Ads.InHouse
 		
 		private void Setup(AdBannerData bannerData)
 		{
+			if ( !InHouseAdsManager.Instance.IsAdReady( _adSize ) )
+			{
+				return;
+			}
+			bannerData = InHouseAdsManager.Instance[_adSize];
 			_url = bannerData.Url;
 			_rawImage.texture = bannerData.Texture2D;
 			
