@@ -43,8 +43,8 @@ public static class Program
 
         Console.WriteLine("Banner loaded for " + Application.identifier + ": image " + image.texture.width + "x" +
             image.texture.height + ", aspect ratio " + banner.GetComponent<AspectRatioFitter>().aspectRatio);
+        Console.WriteLine("Clicking the banner:");
         ExecuteEvents.Execute(banner.gameObject, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
-        Console.WriteLine("Clicked the banner: it opened its promotion's target.");
         return 0;
     }
 }

@@ -2,7 +2,7 @@
 using System;
 using System.Reflection;
 
-internal static class Inspector
+public static class Inspector
 {
     // Set(target, "_a", 1, "_b", x): each named field (private ones of base classes too) gets its value.
     public static T Set<T>(T target, params object[] namesAndValues)

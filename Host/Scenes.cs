@@ -38,8 +38,7 @@ internal static class Scenes
             "_defaultControlsExplanationTween", Explanation("DefaultExplanation", options.transform, false),
             "_reverseControlsExplanationTween", Explanation("ReverseExplanation", options.transform, true));
         GameObject choice = Ui("ControlsChoice", options.transform);
-        Set(choice.AddComponent<TwoStatesPlayerPrefsToggle>(), "_toggleGroup", choice.GetComponent<ToggleGroup>(),
-            "_onStateToggle", Toggle("TouchControlsToggle", choice.transform, false),
+        Set(choice.AddComponent<TwoStatesPlayerPrefsToggle>(), "_onStateToggle", Toggle("TouchControlsToggle", choice.transform, false),
             "_offStateToggle", Toggle("KeyboardControlsToggle", choice.transform, true), "_playerPrefsKey", "ControlsOption");
         Button<Button>("SaveButton", options.transform).onClick.AddListener(options.GetComponent<ControlsChoiceTween>().SaveButtonClicked);
         options.SetActive(false);
@@ -54,7 +53,7 @@ internal static class Scenes
         group.alpha = 0.0f;
         group.interactable = group.blocksRaycasts = false;
         Text("LoadingText", canvas, "Loading...");
-        Set(canvas.gameObject.AddComponent<LoadingCanvas>(), "_canvasGroup", group);
+        canvas.gameObject.AddComponent<LoadingCanvas>();
     }
 
     private static void SharedBackground()
@@ -80,9 +79,8 @@ internal static class Scenes
         planeController.engineHighSpeedSound = Clip("EngineHigh");
         planeController.engineFailSound = Clip("EngineFail");
         planeController.crashSound = Clip("Crash");
-        Set(planeController, "_transform", plane.transform, "_rigidbody", plane.GetComponent<Rigidbody>(),
-            "_audioSource", plane.GetComponent<AudioSource>(),
-            "_propellers", new[] { Propeller("PropellerLeft", plane, -1.5f), Propeller("PropellerRight", plane, 1.5f) });
+        Propeller("PropellerLeft", plane, -1.5f);
+        Propeller("PropellerRight", plane, 1.5f);
 
         GameObject mainCamera = Obj("Main Camera", null, new Vector3(0, 10, -10));
         mainCamera.AddComponent<Camera>();

@@ -8,18 +8,14 @@ namespace DG.Tweening
     public delegate void DOSetter<in T>(T pNewValue);
     public delegate void TweenCallback();
 
-    public enum AutoPlay { None, AutoPlaySequences, AutoPlayTweens, All }
-    public enum LoopType { Restart, Yoyo, Incremental }
-    public enum RotateMode { Fast, FastBeyond360, WorldAxisAdd, LocalAxisAdd }
-    public enum Ease
-    {
-        Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InCubic, OutCubic, InOutCubic,
-        InBack, OutBack, InOutBack
-    }
+    public enum AutoPlay { None }
+    public enum LoopType { Restart, Incremental }
+    public enum RotateMode { Fast, WorldAxisAdd, LocalAxisAdd }
+    public enum Ease { Linear, InQuad, OutQuad, InOutQuad }
 
     public static class DOTween
     {
-        public static AutoPlay defaultAutoPlay = AutoPlay.All;
+        public static AutoPlay defaultAutoPlay;
         public static bool defaultAutoKill = true;
 
         private static readonly List<Tween> _tweens = new List<Tween>();
@@ -39,7 +35,7 @@ namespace DG.Tweening
             return Add(new Sequence());
         }
 
-        // Registers a new tween with the project defaults; the manager object is made on demand (again after
+        // Registers a new tween, paused, with the project's auto-kill default; the manager object is made on demand (again after
         // it was destroyed, dropping the tweens it drove).
         internal static T Add<T>(T tween) where T : Tween
         {
@@ -53,8 +49,6 @@ namespace DG.Tweening
 
             _tweens.Add(tween);
             tween._autoKill = defaultAutoKill;
-            tween._playing = defaultAutoPlay == AutoPlay.All
-                || defaultAutoPlay == (tween is Tweener ? AutoPlay.AutoPlayTweens : AutoPlay.AutoPlaySequences);
             return tween;
         }
 

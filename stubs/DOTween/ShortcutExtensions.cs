@@ -54,7 +54,7 @@ namespace DG.Tweening
         }
 
         // Axis-add modes turn by endValue (in local or parent axes) from the start rotation; Fast takes the
-        // shortest way to the end angles, FastBeyond360 goes the full difference.
+        // shortest way to the end angles.
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration,
             RotateMode mode = RotateMode.Fast)
         {
@@ -73,10 +73,7 @@ namespace DG.Tweening
 
                 Vector3 angles = target.localEulerAngles;
                 Vector3 change = endValue - angles;
-                if (mode == RotateMode.Fast)
-                {
-                    change = new Vector3(Shortest(change.x), Shortest(change.y), Shortest(change.z));
-                }
+                change = new Vector3(Shortest(change.x), Shortest(change.y), Shortest(change.z));
 
                 return p => target.localRotation = Quaternion.Euler(angles + change * p);
             }, duration));

@@ -119,25 +119,12 @@ namespace DG.Tweening
 
         internal static float Evaluate(Ease ease, float t)
         {
-            const float c1 = 1.70158f, c2 = c1 * 1.525f, c3 = c1 + 1;
             float u = 1 - t;
             switch (ease)
             {
-                case Ease.InSine: return 1 - MathF.Cos(t * MathF.PI / 2);
-                case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2);
-                case Ease.InOutSine: return (1 - MathF.Cos(t * MathF.PI)) / 2;
                 case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return 1 - u * u;
                 case Ease.InOutQuad: return t < 0.5f ? 2 * t * t : 1 - 2 * u * u;
-                case Ease.InCubic: return t * t * t;
-                case Ease.OutCubic: return 1 - u * u * u;
-                case Ease.InOutCubic: return t < 0.5f ? 4 * t * t * t : 1 - 4 * u * u * u;
-                case Ease.InBack: return c3 * t * t * t - c1 * t * t;
-                case Ease.OutBack: return 1 - c3 * u * u * u + c1 * u * u;
-                case Ease.InOutBack:
-                    return t < 0.5f
-                        ? 2 * t * t * ((c2 + 1) * 2 * t - c2)
-                        : 1 - 2 * u * u * ((c2 + 1) * 2 * u - c2);
                 default: return t;
             }
         }
@@ -164,9 +151,7 @@ namespace DG.Tweening
 
         internal override void Apply(float time, int loop)
         {
-            float t = _duration > 0 ? time / _duration : 1;
-            bool mirrored = _loopType == LoopType.Yoyo && loop % 2 == 1;
-            float progress = Evaluate(_ease, mirrored ? 1 - t : t);
+            float progress = Evaluate(_ease, _duration > 0 ? time / _duration : 1);
             _apply(_loopType == LoopType.Incremental ? loop + progress : progress);
         }
     }

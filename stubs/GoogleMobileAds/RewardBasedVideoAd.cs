@@ -3,44 +3,26 @@ using System;
 
 namespace GoogleMobileAds.Api
 {
-	public class RewardBasedVideoAd
+	public class RewardBasedVideoAd : ShowableAd
 	{
 		private static readonly RewardBasedVideoAd _instance = new RewardBasedVideoAd();
 		
-		private bool _loaded;
-		
-		private RewardBasedVideoAd()
+		private RewardBasedVideoAd() : base( "rewarded" )
 		{
 		}
 		
 		public static RewardBasedVideoAd Instance { get { return _instance; } }
 		
-		public event EventHandler<EventArgs> OnAdLoaded;
-		
-		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
-		
-		public event EventHandler<EventArgs> OnAdClosed;
-		
 		public event EventHandler<Reward> OnAdRewarded;
 		
 		public void LoadAd( AdRequest request, string adUnitId )
 		{
-			AdsHost.Load( this, request, loaded => _loaded = loaded, OnAdLoaded, OnAdFailedToLoad );
+			Load( request );
 		}
 		
-		public bool IsLoaded()
+		internal override void Rewarded()
 		{
-			return _loaded;
-		}
-		
-		public void Show()
-		{
-			if ( _loaded )
-			{
-				_loaded = false;
-				AdsHost.Open( "rewarded", () => OnAdClosed?.Invoke( this, EventArgs.Empty ),
-					() => OnAdRewarded?.Invoke( this, new Reward { Type = "coins", Amount = 1 } ) );
-			}
+			OnAdRewarded?.Invoke( this, new Reward { Type = "coins", Amount = 1 } );
 		}
 	}
 }

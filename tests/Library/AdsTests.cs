@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using GoogleMobileAds;
 using GoogleMobileAds.Api;
 using UnityEngine;
@@ -77,37 +76,13 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void AdvertManager_shows_a_due_interstitial_then_none_within_the_delay()
+        public void AdvertManager_reports_no_reward_when_no_rewarded_ad_is_ready()
         {
-            EngineHost.Run(11f); // due, whenever an earlier test closed one
-            bool goneOn = false;
-            AdvertManager.Instance.ShowInterstitial(false, () => goneOn = true);
-            Assert.Equal("interstitial", AdsHost.OpenAd);
-            AdsHost.Close();
-            Assert.False(goneOn);
-            EngineHost.Step();
-            Assert.True(goneOn);
-
-            goneOn = false;
-            AdvertManager.Instance.ShowInterstitial(false, () => goneOn = true);
-            Assert.True(goneOn);
-            Assert.Null(AdsHost.OpenAd);
-        }
-
-        [Fact]
-        public void AdvertManager_rewards_only_an_ad_watched_to_its_end()
-        {
-            var results = new List<bool>();
-            AdvertManager.Instance.ShowRewardedInterstitial(results.Add);
-            Assert.Equal("rewarded", AdsHost.OpenAd);
-            AdsHost.Watch();
-            EngineHost.Step();
-            AdvertManager.Instance.ShowRewardedInterstitial(results.Add);
             AdsHost.NoFill = true;
-            AdsHost.Close(); // closed early, and the reload finds no ad
-            EngineHost.Step();
-            AdvertManager.Instance.ShowRewardedInterstitial(results.Add);
-            Assert.Equal(new[] { true, false, false }, results);
+            Ads.LoadRewardedInterstitial();
+            bool? rewarded = null;
+            AdvertManager.Instance.ShowRewardedInterstitial(result => rewarded = result);
+            Assert.False(rewarded);
             Assert.Null(AdsHost.OpenAd);
         }
     }

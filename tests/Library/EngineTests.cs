@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
@@ -11,6 +10,7 @@ using VelraVel.Common.Runtime.Gui.Utils;
 using VelraVel.Common.Runtime.Singletons;
 using VelraVel.Common.Runtime.Utils;
 using Xunit;
+using static Inspector;
 using Object = UnityEngine.Object;
 
 namespace Tests.Library
@@ -52,17 +52,6 @@ namespace Tests.Library
     public class EngineTests
     {
         public EngineTests() => EngineHost.Reset();
-
-        private static void Set(object target, string field, object value)
-        {
-            Type t = target.GetType();
-            while (t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic) == null)
-            {
-                t = t.BaseType;
-            }
-
-            t.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
 
         private static GameObject Inactive(string name)
         {
@@ -190,9 +179,8 @@ namespace Tests.Library
             group.alpha = 0;
             group.interactable = group.blocksRaycasts = false;
             ((RectTransform)go.transform).sizeDelta = new Vector2(100, 100);
-            Set(menu, "_hideWhenInputOutside", true);
-            Set(menu, "_canvasGroup", group);
-            Set(menu, "_checkListRectTransforms", new[] { (RectTransform)go.transform });
+            Set(menu, "_hideWhenInputOutside", true, "_canvasGroup", group,
+                "_checkListRectTransforms", new[] { (RectTransform)go.transform });
             go.SetActive(true);
 
             menu.Toggle();

@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -13,6 +12,7 @@ using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using VelraVel.Common.Runtime.Ads.InHouse;
 using Xunit;
+using static Inspector;
 
 // One engine run and one manager for the class: a destroyed manager stays disposed for the process.
 public sealed class InHouseFixture : IDisposable
@@ -33,7 +33,7 @@ public sealed class InHouseFixture : IDisposable
         EngineHost.RegisterScene(1, "Banner", () =>
         {
             Banner = new GameObject("Banner").AddComponent<InHouseBanner>();
-            InHouseTests.Set(Banner, "_adSize", AdSize.LargeMobileBanner);
+            Set(Banner, "_adSize", AdSize.LargeMobileBanner);
         });
         EngineHost.Start();
     }
@@ -66,11 +66,6 @@ public class InHouseTests : IClassFixture<InHouseFixture>
     private static InHouseAdsManager Manager
     {
         get { return InHouseAdsManager.Instance; }
-    }
-
-    public static void Set(object target, string field, object value)
-    {
-        target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
     }
 
     private static void RunUntil(Func<bool> done)

@@ -1,8 +1,8 @@
-using System.Reflection;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
+using static Inspector;
 
 namespace Tests.Library
 {
@@ -13,11 +13,6 @@ namespace Tests.Library
             EngineHost.Reset();
             DOTween.defaultAutoPlay = AutoPlay.None;
             DOTween.defaultAutoKill = false;
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
         }
 
         [Fact]
@@ -31,11 +26,8 @@ namespace Tests.Library
             var rect = go.GetComponent<RectTransform>();
             rect.anchorMin = new Vector2(0.2f, 0);
             rect.anchorMax = new Vector2(0.8f, 1);
-            Set(notification, "_canvasRectTransform", canvas);
-            Set(notification, "_tweenShowEase", Ease.OutQuad);
-            Set(notification, "_tweenHideEase", Ease.InQuad);
-            Set(notification, "_tweenDuration", 0.5f);
-            Set(notification, "_pauseDuration", 1.0f);
+            Set(notification, "_canvasRectTransform", canvas, "_tweenShowEase", Ease.OutQuad, "_tweenHideEase", Ease.InQuad,
+                "_tweenDuration", 0.5f, "_pauseDuration", 1.0f);
             go.SetActive(true);
 
             EngineHost.Step();

@@ -1,0 +1,49 @@
+// Stand-in side shared by InterstitialAd and RewardBasedVideoAd: the loaded state, loading through AdsHost,
+// and showing the ad until the player closes it.
+using System;
+using GoogleMobileAds.Api;
+
+namespace GoogleMobileAds
+{
+	public abstract class ShowableAd
+	{
+		private readonly string _name;
+		
+		private bool _loaded;
+		
+		internal ShowableAd( string name )
+		{
+			_name = name;
+		}
+		
+		public event EventHandler<EventArgs> OnAdLoaded;
+		
+		public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+		
+		public event EventHandler<EventArgs> OnAdClosed;
+		
+		public bool IsLoaded()
+		{
+			return _loaded;
+		}
+		
+		public void Show()
+		{
+			if ( _loaded )
+			{
+				_loaded = false;
+				AdsHost.Open( _name, () => OnAdClosed?.Invoke( this, EventArgs.Empty ), Rewarded );
+			}
+		}
+		
+		internal void Load( AdRequest request )
+		{
+			AdsHost.Load( this, request, loaded => _loaded = loaded, OnAdLoaded, OnAdFailedToLoad );
+		}
+		
+		// Watched to its end.
+		internal virtual void Rewarded()
+		{
+		}
+	}
+}
