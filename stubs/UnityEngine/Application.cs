@@ -5,14 +5,9 @@ namespace UnityEngine
 {
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
-        WindowsEditor = 7,
         IPhonePlayer = 8,
         Android = 11,
-        LinuxPlayer = 13,
-        LinuxEditor = 16
+        LinuxPlayer = 13
     }
 
     public static class Application
@@ -20,7 +15,6 @@ namespace UnityEngine
         public static string identifier { get; internal set; }
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor => false;
-        public static bool isPlaying => true;
 
         public static void OpenURL(string url) => Console.WriteLine($"OpenURL: {url}");
     }
@@ -101,8 +95,7 @@ namespace UnityEngine
 
     public enum RuntimeInitializeLoadType
     {
-        AfterSceneLoad = 0,
-        BeforeSceneLoad = 1
+        AfterSceneLoad = 0
     }
 
     [AttributeUsage(AttributeTargets.Method)]

@@ -398,8 +398,6 @@ namespace UnityEngine
                     return Time.realtimeSinceStartup >= c._until;
                 case AsyncOperation op:
                     return op.isDone;
-                case Coroutine other:
-                    return other._done;
                 default:
                     return true;
             }

@@ -10,10 +10,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        protected virtual void Awake()
-        {
-        }
-
         protected virtual void OnEnable()
         {
         }
@@ -26,10 +22,6 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        protected virtual void OnDestroy()
-        {
-        }
-
         protected virtual void OnRectTransformDimensionsChange()
         {
         }
@@ -39,13 +31,10 @@ namespace UnityEngine.EventSystems
         }
 
         public virtual bool IsActive() => isActiveAndEnabled;
-
-        public bool IsDestroyed() => this == null;
     }
 
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
     }
 
     public class BaseEventData
@@ -59,9 +48,7 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
+            Left = 0
         }
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -85,29 +72,8 @@ namespace UnityEngine.EventSystems
         void OnPointerClick(PointerEventData eventData);
     }
 
-    public interface IPointerDownHandler : IEventSystemHandler
-    {
-        void OnPointerDown(PointerEventData eventData);
-    }
-
-    public interface IPointerUpHandler : IEventSystemHandler
-    {
-        void OnPointerUp(PointerEventData eventData);
-    }
-
-    public interface IPointerEnterHandler : IEventSystemHandler
-    {
-        void OnPointerEnter(PointerEventData eventData);
-    }
-
-    public interface IPointerExitHandler : IEventSystemHandler
-    {
-        void OnPointerExit(PointerEventData eventData);
-    }
-
     public interface IInitializePotentialDragHandler : IEventSystemHandler
     {
-        void OnInitializePotentialDrag(PointerEventData eventData);
     }
 
     public interface IDragHandler : IEventSystemHandler
@@ -117,7 +83,6 @@ namespace UnityEngine.EventSystems
 
     public interface ISubmitHandler : IEventSystemHandler
     {
-        void OnSubmit(BaseEventData eventData);
     }
 
     public static class ExecuteEvents

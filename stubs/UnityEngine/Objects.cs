@@ -7,18 +7,8 @@ using UnityEngine.SceneManagement;
 
 namespace UnityEngine
 {
-    [Flags]
     public enum HideFlags
     {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 
     public class Object
@@ -91,7 +81,6 @@ namespace UnityEngine
         public GameObject gameObject => _gameObject;
         public Transform transform => _gameObject.transform;
         public T GetComponent<T>() => _gameObject.GetComponent<T>();
-        public Component GetComponent(Type type) => _gameObject.GetComponent(type);
         public T[] GetComponents<T>() => _gameObject.GetComponents<T>();
         public T GetComponentInChildren<T>() => _gameObject.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>() => _gameObject.GetComponentsInChildren<T>();
@@ -132,10 +121,6 @@ namespace UnityEngine
         internal bool _activeSelf = true;
         internal bool _dying;
         internal Engine.SceneData _scene;
-
-        public GameObject() : this("New Game Object")
-        {
-        }
 
         /// <summary>Belongs to the scene being built, else to the active scene.</summary>
         public GameObject(string name)

@@ -89,9 +89,6 @@ namespace UnityEngine
         }
 
         public Collider collider { get; }
-        public GameObject gameObject => collider.gameObject;
-        public Transform transform => collider.transform;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
     }
 
     internal static class PhysicsWorld

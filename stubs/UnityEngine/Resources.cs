@@ -1,6 +1,5 @@
 // Stand-in for Unity's Resources, PlayerPrefs and the serializer's field rules.
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -125,17 +124,6 @@ namespace UnityEngine
                 return array;
             }
 
-            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
-            {
-                var list = (IList)Activator.CreateInstance(type);
-                foreach (JToken t in token)
-                {
-                    list.Add(Read(t, type.GetGenericArguments()[0], depth + 1));
-                }
-
-                return list;
-            }
-
             if (IsSerializableClass(type) && token is JObject obj)
             {
                 object o = Activator.CreateInstance(type, true);
@@ -147,7 +135,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Kept in a JSON file outside the repository (see COMMON.md); written by Save.</summary>
+    /// <summary>Kept in a JSON file outside the repository; written by Save.</summary>
     public static class PlayerPrefs
     {
         private static Dictionary<string, int> _values;

@@ -32,7 +32,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex => _data?.BuildIndex ?? -1;
         public string name => _data?.Name;
         public bool isLoaded => _data != null && _data.Loaded;
-        public bool IsValid() => _data != null;
     }
 
     public static class SceneManager

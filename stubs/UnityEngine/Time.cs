@@ -34,29 +34,14 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None = 0,
-        Return = 13,
-        Escape = 27,
-        Space = 32,
-        A = 97,
-        D = 100,
-        S = 115,
-        W = 119,
-        UpArrow = 273,
-        DownArrow = 274,
-        RightArrow = 275,
-        LeftArrow = 276
+        Space = 32
     }
 
     public enum DeviceOrientation
     {
         Unknown,
         Portrait,
-        PortraitUpsideDown,
-        LandscapeLeft,
-        LandscapeRight,
-        FaceUp,
-        FaceDown
+        LandscapeLeft
     }
 
     public struct Touch

@@ -38,21 +38,11 @@ namespace UnityEngine.UI
 {
     public enum CanvasUpdate
     {
-        Prelayout = 0,
-        Layout = 1,
-        PostLayout = 2,
-        PreRender = 3,
-        LatePreRender = 4,
-        MaxUpdateValue = 5
     }
 
     public interface ICanvasElement
     {
         Transform transform { get; }
-        void Rebuild(CanvasUpdate executing);
-        void LayoutComplete();
-        void GraphicUpdateComplete();
-        bool IsDestroyed();
     }
 
     [RequireComponent(typeof(RectTransform), typeof(CanvasRenderer))]
@@ -140,14 +130,12 @@ namespace UnityEngine.UI
         public TextGenerator cachedTextGenerator => new TextGenerator(this);
     }
 
-    public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+    public class Selectable : UIBehaviour
     {
         public enum Transition
         {
             None,
-            ColorTint,
-            SpriteSwap,
-            Animation
+            ColorTint
         }
 
         [SerializeField] private bool m_Interactable = true;
@@ -183,21 +171,9 @@ namespace UnityEngine.UI
         public virtual void OnPointerDown(PointerEventData eventData)
         {
         }
-
-        public virtual void OnPointerUp(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerEnter(PointerEventData eventData)
-        {
-        }
-
-        public virtual void OnPointerExit(PointerEventData eventData)
-        {
-        }
     }
 
-    public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Button : Selectable, IPointerClickHandler
     {
         [System.Serializable]
         public class ButtonClickedEvent : UnityEvent
@@ -227,11 +203,9 @@ namespace UnityEngine.UI
                 Press();
             }
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) => Press();
     }
 
-    public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+    public class Toggle : Selectable, IPointerClickHandler
     {
         [System.Serializable]
         public class ToggleEvent : UnityEvent<bool>
@@ -314,8 +288,6 @@ namespace UnityEngine.UI
                 InternalToggle();
             }
         }
-
-        public virtual void OnSubmit(BaseEventData eventData) => InternalToggle();
     }
 
     public class ToggleGroup : UIBehaviour
@@ -360,10 +332,7 @@ namespace UnityEngine.UI
         public enum AspectMode
         {
             None,
-            WidthControlsHeight,
-            HeightControlsWidth,
-            FitInParent,
-            EnvelopeParent
+            WidthControlsHeight
         }
 
         [SerializeField] private AspectMode m_AspectMode;

@@ -34,11 +34,11 @@ namespace UnityEngine.Networking
 
         public AsyncOperation Send()
         {
-            UnityWebRequestAsyncOperation operation = new UnityWebRequestAsyncOperation();
+            AsyncOperation operation = new AsyncOperation();
             Task.Run(async () =>
             {
                 error = await Fetch();
-                operation.Complete();
+                operation.isDone = true;
             });
             return operation;
         }
