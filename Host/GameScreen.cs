@@ -165,8 +165,8 @@ internal static class GameScreen
 
     private static bool Loaded(string adField)
     {
-        object ad = Get(AdmobAdsManager.Instance, adField);
-        return ad != null && (bool) ad.GetType().GetMethod("IsLoaded").Invoke(ad, null);
+        ShowableAd ad = (ShowableAd) Get(AdmobAdsManager.Instance, adField);
+        return ad != null && ad.IsLoaded();
     }
 
     private static string Position(Transform transform)

@@ -20,7 +20,7 @@ namespace GoogleMobileAds
 		public static string AppId { get; internal set; }
 		
 		// The last request an ad was loaded with.
-		public static AdRequest LastRequest { get; private set; }
+		public static AdRequest LastRequest { get; internal set; }
 		
 		// The open ad is watched to its end: OnAdRewarded for the rewarded ad, then OnAdClosed.
 		public static void Watch()
@@ -36,21 +36,6 @@ namespace GoogleMobileAds
 			OpenAd = null;
 			_close = _reward = null;
 			close?.Invoke();
-		}
-		
-		// Called by the ads: records the request, sets the ad's loaded state, then raises its loaded or failed event.
-		internal static void Load( object ad, AdRequest request, Action<bool> setLoaded, EventHandler<EventArgs> loaded, EventHandler<AdFailedToLoadEventArgs> failed )
-		{
-			LastRequest = request;
-			setLoaded( !NoFill );
-			if ( NoFill )
-			{
-				failed?.Invoke( ad, new AdFailedToLoadEventArgs { Message = "No fill." } );
-			}
-			else
-			{
-				loaded?.Invoke( ad, EventArgs.Empty );
-			}
 		}
 		
 		// Called by the ads when shown.

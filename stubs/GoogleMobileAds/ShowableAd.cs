@@ -1,5 +1,5 @@
-// Stand-in side shared by InterstitialAd and RewardBasedVideoAd: the loaded state, loading through AdsHost,
-// and showing the ad until the player closes it.
+// Stand-in side shared by InterstitialAd and RewardBasedVideoAd: the loaded state, a load that succeeds unless
+// AdsHost has no ads to serve, and showing the ad until the player closes it.
 using System;
 using GoogleMobileAds.Api;
 
@@ -38,7 +38,16 @@ namespace GoogleMobileAds
 		
 		internal void Load( AdRequest request )
 		{
-			AdsHost.Load( this, request, loaded => _loaded = loaded, OnAdLoaded, OnAdFailedToLoad );
+			AdsHost.LastRequest = request;
+			_loaded = !AdsHost.NoFill;
+			if ( _loaded )
+			{
+				OnAdLoaded?.Invoke( this, EventArgs.Empty );
+			}
+			else
+			{
+				OnAdFailedToLoad?.Invoke( this, new AdFailedToLoadEventArgs { Message = "No fill." } );
+			}
 		}
 		
 		// Watched to its end.
