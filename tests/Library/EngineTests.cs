@@ -33,11 +33,24 @@ namespace Tests.Library
     public class MyTestSingleton : BaseGameobjectSingleton<MyTestSingleton>
     {
         public int Inits;
-        protected override void Initialise() => Inits++;
+
+        // Reads its own Instance while initialising.
+        protected override void Initialise()
+        {
+            if (Inits++ == 0)
+            {
+                Assert.Same(this, Instance);
+            }
+        }
     }
 
     [DefaultResource("Assets/Resources/Config")]
     public class MissingConfig : DefaultResource<MissingConfig>
+    {
+    }
+
+    [DefaultResource("Assets/My Game-2/Resources/Config")]
+    public class MissingSpacedConfig : DefaultResource<MissingSpacedConfig>
     {
     }
 
@@ -112,6 +125,8 @@ namespace Tests.Library
 
             var e = Assert.Throws<ArgumentNullException>(() => MissingConfig.Instance);
             Assert.Contains("Couldn't load asset of type MissingConfig at path 'Config/MissingConfig'", e.Message);
+            e = Assert.Throws<ArgumentNullException>(() => MissingSpacedConfig.Instance);
+            Assert.Contains("at path 'Config/MissingSpacedConfig'", e.Message);
             Assert.Null(UnattributedConfig.Instance);
         }
 

@@ -109,6 +109,7 @@ public class InHouseTests : IClassFixture<InHouseFixture>
     [InlineData("com.velravel.unknown", true, "Unknown game: com.velravel.unknown")]
     [InlineData("com.velravel.blocks", true, "No inventory.")]
     [InlineData("com.velravel.rings", false, "Cannot connect to destination host")]
+    [InlineData("banners/320x50.png", true, "The server response could not be deserialize.")] // a reply that is not JSON
     public void AFailedLoadRaisesItsReason(string gameId, bool serverUp, string reason)
     {
         if (!serverUp)

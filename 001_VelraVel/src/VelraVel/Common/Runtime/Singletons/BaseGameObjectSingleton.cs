@@ -161,9 +161,9 @@ namespace VelraVel.Common.Runtime.Singletons
                 return;
             }
 
-            Initialise();
-
             IsInitialised = true;
+
+            Initialise();
         }
 
 #if UNITY_EDITOR

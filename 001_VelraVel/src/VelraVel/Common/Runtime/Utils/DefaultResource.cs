@@ -58,8 +58,8 @@ namespace VelraVel.Common.Runtime.Utils
             else if (!String.IsNullOrEmpty(resourceAttribute.SavePath))
             {
                 //Normalize the path, trim anything that matches, i.e. "Assets/Resources/{any folder(s) starting after resources till last char}"
-                //Match /Assets/words all starting up to last char, but matches 'resources' - since it's ignore case
-                string normalizedPath = Regex.Replace(resourceAttribute.SavePath, @"(\w+\/)+resources\/?", string.Empty,
+                //Match /Assets/folders (any name without a slash) all starting up to last char, but matches 'resources' - since it's ignore case
+                string normalizedPath = Regex.Replace(resourceAttribute.SavePath, @"([^\/]+\/)+resources\/?", string.Empty,
                     RegexOptions.IgnoreCase);
 
                 // When the save path ends at a Resources folder the stripped path is empty, so the
@@ -79,14 +79,14 @@ namespace VelraVel.Common.Runtime.Utils
                 else
                 {
                     //Load it based on the path, we do this to avoid path manipulation
-                    _instance = Resources.Load<T>(Path.Combine(normalizedPath, typeof(T).Name));
+                    _instance = Resources.Load<T>(Path.Combine(normalizedPath, typeof(T).Name).Replace('\\', '/'));
 
                     // The folder left after stripping is combined with the type name; with
                     // "Assets/Resources/Config" this loads "Config/TypeName".
                     if (_instance == null)
                     {
                         throw new ArgumentNullException(
-                            $"Couldn't load asset of type {typeof(T).Name} at path '{Path.Combine(normalizedPath, typeof(T).Name)}'");
+                            $"Couldn't load asset of type {typeof(T).Name} at path '{Path.Combine(normalizedPath, typeof(T).Name).Replace('\\', '/')}'");
                     }
                 }
             }

@@ -109,7 +109,17 @@ namespace VelraVel.Common.Runtime.Ads.InHouse
 					yield break;
 				}
 				
-				InHouseAdServerJsonResponse serverResponse = JsonConvert.DeserializeObject<InHouseAdServerJsonResponse>( request.downloadHandler.text );
+				// A reply that is not JSON, or a promotion without its target or banners, throws while
+				// reading; it is reported as a response that could not be read.
+				InHouseAdServerJsonResponse serverResponse;
+				try
+				{
+					serverResponse = JsonConvert.DeserializeObject<InHouseAdServerJsonResponse>( request.downloadHandler.text );
+				}
+				catch ( Exception )
+				{
+					serverResponse = null;
+				}
 				
 				if ( serverResponse == null )
 				{

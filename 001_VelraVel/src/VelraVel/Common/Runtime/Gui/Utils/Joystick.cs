@@ -147,7 +147,7 @@ namespace VelraVel.Common.Runtime.Gui.Utils
         {
             base.OnRectTransformDimensionsChange();
 
-            if (!IsActive())
+            if (!IsActive() || _handleContainerRectTransform == null)
             {
                 return;
             }

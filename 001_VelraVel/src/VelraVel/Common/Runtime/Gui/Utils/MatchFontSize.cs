@@ -47,6 +47,11 @@ namespace VelraVel.Common.Runtime.Gui.Utils
         /// </summary>
         private void Update()
         {
+            if (_referenceText == null)
+            {
+                return;
+            }
+
             Canvas canvas = transform.root.GetComponent<Canvas>();
             _targetText.fontSize =
                 Mathf.CeilToInt(_referenceText.cachedTextGenerator.fontSizeUsedForBestFit / canvas.scaleFactor);
