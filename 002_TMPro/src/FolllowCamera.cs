@@ -46,9 +46,9 @@ public class FolllowCamera : MonoBehaviour
         Vector3 targetObjectPosition = _target.position - (_target.forward * _distance);
         targetObjectPosition.y += _height;
 
-        // Slerp by deltaTime times damping eases the camera toward the trailing point; a damping
+        // Lerp by deltaTime times damping eases the camera toward the trailing point; a damping
         // of 2 at a 0.02 second step closes 4% of the gap each step.
-        transform.position = Vector3.Slerp(transform.position, targetObjectPosition, Time.deltaTime * _velocityDamping);
+        transform.position = Vector3.Lerp(transform.position, targetObjectPosition, Time.deltaTime * _velocityDamping);
         transform.LookAt(_target);
     }
 }

@@ -45,6 +45,7 @@ public class IntroSequence : MonoBehaviour
         if (_sequence != null)
         {
             _sequence.Kill();
+            _sequence = null;
         }
     }
 

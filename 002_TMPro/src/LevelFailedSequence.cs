@@ -30,9 +30,9 @@ public class LevelFailedSequence : MonoBehaviour
 
     private void OnDisable()
     {
-        // Ends the fade when the object is disabled, so the stored tween then refers to a killed
-        // tween.
+        // Ends the fade when the object is disabled; the next forward play makes a new tween.
         if (_tween != null) _tween.Kill();
+        _tween = null;
     }
 
     private void InitialiseSerializedFields()

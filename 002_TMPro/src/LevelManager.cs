@@ -121,8 +121,8 @@ public class LevelManager : BaseGameobjectSingleton<LevelManager>
 
         var mainMenuScene = DefaultResource<SceneCollection>.Instance.MainMenuScene;
         AsyncOperation loadMainMenuSceneeAsync = SceneManager.LoadSceneAsync(mainMenuScene, LoadSceneMode.Additive);
-        // Activation is held back until the fade-out; Unity stops progress at 0.9 until then,
-        // which the wait loop checks for.
+        // Activation is held back until the unloads are done; Unity stops progress at 0.9 until
+        // then, which the wait loop checks for.
         loadMainMenuSceneeAsync.allowSceneActivation = false;
 
         while (!AreAllAsyncOperationsDone(unloadAsyncOp) || loadMainMenuSceneeAsync.progress < 0.9f)
@@ -130,9 +130,10 @@ public class LevelManager : BaseGameobjectSingleton<LevelManager>
             yield return null;
         }
 
-        yield return LoadingCanvas.Instance.FadeOutCoroutine();
-
+        // The menu is activated before the fade-out, so it shows through the fading screen.
         loadMainMenuSceneeAsync.allowSceneActivation = true;
+
+        yield return LoadingCanvas.Instance.FadeOutCoroutine();
     }
 
     private static IEnumerator LoadLevelAsync(int sceneBuilIndex)

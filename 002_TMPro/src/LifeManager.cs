@@ -38,8 +38,8 @@ public class LifeManager : DefaultResource<LifeManager>
 
     public static void ResetLifeCount()
     {
-        // Unlike the setter, this reset raises no change event, so labels keep showing the old
-        // count.
+        // Like the setter, the reset raises the change event, so labels show the new count.
         Instance._lifeCount = Instance._initialLifeCount;
+        LifeCountChanged?.Invoke(Instance._lifeCount);
     }
 }

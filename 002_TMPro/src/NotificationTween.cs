@@ -67,12 +67,12 @@ public class NotificationTween : MonoBehaviour
     }
 
     /// <summary>
-    /// A click freezes game time and toggles the sequence pause, so a second click resumes the
-    /// slide but leaves timeScale at 0.
+    /// A click toggles the sequence pause, freezing game time while it is paused, so a second click
+    /// resumes both the slide and time.
     /// </summary>
     private void HandleOnClick()
     {
-        Time.timeScale = 0.0f;
+        Time.timeScale = _sequence.IsPlaying() ? 0.0f : 1.0f;
 
         _sequence.TogglePause();
     }

@@ -131,6 +131,11 @@ namespace DG.Tweening
             }
         }
 
+        public static bool IsPlaying(this Tween t)
+        {
+            return t._playing;
+        }
+
         public static void TogglePause(this Tween t)
         {
             if (t._playing)

@@ -57,34 +57,6 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
         public static Vector3 Lerp(Vector3 a, Vector3 b, float t) => a + (b - a) * Mathf.Clamp01(t);
 
-        /// <summary>Spherical interpolation: the direction turns by angle, the length is lerped.</summary>
-        public static Vector3 Slerp(Vector3 a, Vector3 b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float ma = a.magnitude, mb = b.magnitude;
-            if (ma < 1e-6f || mb < 1e-6f)
-            {
-                return Lerp(a, b, t);
-            }
-
-            Vector3 da = a / ma, db = b / mb;
-            float dot = Mathf.Clamp(Dot(da, db), -1, 1);
-            Vector3 side = db - da * dot;
-            if (side.sqrMagnitude < 1e-12f)
-            {
-                if (dot > 0)
-                {
-                    return da * Mathf.Lerp(ma, mb, t);
-                }
-
-                side = Cross(da, Math.Abs(da.x) < 0.9f ? right : up);
-            }
-
-            double angle = Math.Acos(dot) * t;
-            Vector3 dir = da * (float)Math.Cos(angle) + side.normalized * (float)Math.Sin(angle);
-            return dir * Mathf.Lerp(ma, mb, t);
-        }
-
         public static Vector3 operator +(Vector3 a, Vector3 b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z);
         public static Vector3 operator -(Vector3 a, Vector3 b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z);
         public static Vector3 operator *(Vector3 a, float d) => new Vector3(a.x * d, a.y * d, a.z * d);

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -49,9 +50,39 @@ namespace Tests.Library
             Time.timeScale = 1;
             EngineHost.Run(0.5f);
             Assert.Equal(x, rect.anchoredPosition.x);
+            go.GetComponent<Button>().onClick.Invoke();
+            Assert.Equal(1, Time.timeScale);
+            EngineHost.Run(0.1f);
+            Assert.True(rect.anchoredPosition.x > x);
 
             notification.ForceHide();
             Assert.Equal(-600, rect.anchoredPosition.x, 3);
+        }
+
+        [Fact]
+        public void Countdown_and_failure_screen_play_again_after_being_disabled()
+        {
+            var touch = new GameObject("Touch").AddComponent<CanvasGroup>();
+            var failedGroup = new GameObject("Failed").AddComponent<CanvasGroup>();
+            failedGroup.alpha = 0;
+            var text = new GameObject("CountdownText", typeof(RectTransform)).AddComponent<TextMeshProUGUI>();
+            var go = new GameObject("Screens");
+            var intro = go.AddComponent<IntroSequence>();
+            var failed = go.AddComponent<LevelFailedSequence>();
+            Set(intro, "_countDownCanvasGroup", touch, "_touchControllerCanvasGroup", touch,
+                "_countdownTextRectTransform", text.transform, "_countdownText", text);
+            Set(failed, "_levelFailedCanvasGroup", failedGroup, "_touchControllerCanvasGroup", touch);
+            intro.PlaySequenceForward();
+            failed.PlaySequenceForward();
+            EngineHost.Run(0.1f);
+
+            go.SetActive(false);
+            go.SetActive(true);
+            intro.PlaySequenceForward();
+            failed.PlaySequenceForward();
+            EngineHost.Run(1.1f);
+            Assert.Equal("2", text.text);
+            Assert.Equal(1, failedGroup.alpha);
         }
     }
 }
