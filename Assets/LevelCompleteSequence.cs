@@ -86,11 +86,11 @@ public class LevelCompleteSequence : MonoBehaviour
         // The ease is set on the sequence as a whole, so it shapes the full one-second run rather
         // than each half-second fade.
         Sequence tweenSequence = DOTween.Sequence().SetEase(Ease.InOutQuad).SetAutoKill();
-        Tweener tween1 = DOTween.To(GetStatsCanvasGroupAlpha, SetStatsCanvasGroupAlpha, 0.0f, 0.5f);
-        Tweener tween2 = DOTween.To(GetTouchControllerCanvasGroupAlpha, SetTouchControllerCanvasGroupAlpha, 0.0f, 0.5f);
-        Tweener tween3 = DOTween.To(GetLevelCompleteCanvasGroupAlpha, SetLevelCompleteCanvasGroupAlpha, 1.0f, 0.5f);
+        Tweener statsFadeOut = DOTween.To(GetStatsCanvasGroupAlpha, SetStatsCanvasGroupAlpha, 0.0f, 0.5f);
+        Tweener touchControllerFadeOut = DOTween.To(GetTouchControllerCanvasGroupAlpha, SetTouchControllerCanvasGroupAlpha, 0.0f, 0.5f);
+        Tweener levelCompleteScreenFadeIn = DOTween.To(GetLevelCompleteCanvasGroupAlpha, SetLevelCompleteCanvasGroupAlpha, 1.0f, 0.5f);
         // The stats and touch controls fade out together over 0.5s, then the complete screen fades
         // in over the next 0.5s, one second in all.
-        tweenSequence.Append(tween1).Join(tween2).Append(tween3).OnComplete(OnSequenceComplete).Play();
+        tweenSequence.Append(statsFadeOut).Join(touchControllerFadeOut).Append(levelCompleteScreenFadeIn).OnComplete(OnSequenceComplete).Play();
     }
 }

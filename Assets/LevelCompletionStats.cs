@@ -42,7 +42,7 @@ public class LevelCompletionStats : MonoBehaviour
             return;
         }
 
-        TimeSpan timeSpan = instance.Timer.ElpasedTime;
+        TimeSpan timeSpan = instance.Timer.ElapsedTime;
         string timeString = string.Empty;
         // Under a minute this gives "7.042s"; from a minute up it gives "1:07.042" with no unit.
         // Hours are never shown.

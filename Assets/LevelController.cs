@@ -268,7 +268,7 @@ public class LevelController : BaseGameobjectSingleton<LevelController>
         AdvertManager.Instance.ShowRewardedInterstitial(ContinueAfterRewardedAd);
     }
 
-    public void LodNextLevel()
+    public void LoadNextLevel()
     {
         // The next level starts loading at once and does not wait for the ad callback.
         AdvertManager.Instance.ShowInterstitial(false, null);

@@ -84,12 +84,12 @@ public class LevelManager : BaseGameobjectSingleton<LevelManager>
         Resources.UnloadUnusedAssets();
     }
 
-    private static bool IsSceneLoaded(int sceneBuilIndex)
+    private static bool IsSceneLoaded(int sceneBuildIndex)
     {
         for (int i = 0, count = SceneManager.sceneCount; i < count; i++)
         {
             Scene scene = SceneManager.GetSceneAt(i);
-            if (scene.buildIndex == sceneBuilIndex && scene.isLoaded) return true;
+            if (scene.buildIndex == sceneBuildIndex && scene.isLoaded) return true;
         }
 
         return false;
@@ -120,23 +120,23 @@ public class LevelManager : BaseGameobjectSingleton<LevelManager>
         }
 
         var mainMenuScene = DefaultResource<SceneCollection>.Instance.MainMenuScene;
-        AsyncOperation loadMainMenuSceneeAsync = SceneManager.LoadSceneAsync(mainMenuScene, LoadSceneMode.Additive);
+        AsyncOperation loadMainMenuSceneAsync = SceneManager.LoadSceneAsync(mainMenuScene, LoadSceneMode.Additive);
         // Activation is held back until the unloads are done; Unity stops progress at 0.9 until
         // then, which the wait loop checks for.
-        loadMainMenuSceneeAsync.allowSceneActivation = false;
+        loadMainMenuSceneAsync.allowSceneActivation = false;
 
-        while (!AreAllAsyncOperationsDone(unloadAsyncOp) || loadMainMenuSceneeAsync.progress < 0.9f)
+        while (!AreAllAsyncOperationsDone(unloadAsyncOp) || loadMainMenuSceneAsync.progress < 0.9f)
         {
             yield return null;
         }
 
         // The menu is activated before the fade-out, so it shows through the fading screen.
-        loadMainMenuSceneeAsync.allowSceneActivation = true;
+        loadMainMenuSceneAsync.allowSceneActivation = true;
 
         yield return LoadingCanvas.Instance.FadeOutCoroutine();
     }
 
-    private static IEnumerator LoadLevelAsync(int sceneBuilIndex)
+    private static IEnumerator LoadLevelAsync(int sceneBuildIndex)
     {
         var loadingScene = DefaultResource<SceneCollection>.Instance.LoadingScene;
         if (!IsSceneLoaded(loadingScene))
@@ -156,7 +156,7 @@ public class LevelManager : BaseGameobjectSingleton<LevelManager>
         // Unload previous scene
         AsyncOperation unloadSceneAsyncOp = UnloadPreviousLevelScene();
 
-        AsyncOperation loadNextSceneAsync = SceneManager.LoadSceneAsync(sceneBuilIndex, LoadSceneMode.Additive);
+        AsyncOperation loadNextSceneAsync = SceneManager.LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Additive);
         loadNextSceneAsync.allowSceneActivation = false;
 
         while ((loadSharedBackgroundSceneAsyncOp != null && !loadSharedBackgroundSceneAsyncOp.isDone) ||

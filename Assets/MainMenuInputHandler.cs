@@ -45,6 +45,6 @@ public class MainMenuInputHandler : MonoBehaviour
 
         _loading = true;
 
-        BaseGameobjectSingleton<LevelManager>.Instance.LoadLevel((int) DefaultResource<SceneCollection>.Instance.LevelScenes[0]);
+        BaseGameobjectSingleton<LevelManager>.Instance.LoadLevel(DefaultResource<SceneCollection>.Instance.LevelScenes[0]);
     }
 }

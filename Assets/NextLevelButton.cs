@@ -32,12 +32,12 @@ public class NextLevelButton : MonoBehaviour
             return;
         }
 
-        _button.onClick.AddListener(levelController.LodNextLevel);
+        _button.onClick.AddListener(levelController.LoadNextLevel);
     }
 
     /// <summary>
     /// Removes the same delegate that OnEnable added, so re-enabling never stacks duplicate
-    /// LodNextLevel calls.
+    /// LoadNextLevel calls.
     /// </summary>
     private void OnDisable()
     {
@@ -47,7 +47,7 @@ public class NextLevelButton : MonoBehaviour
             return;
         }
 
-        _button.onClick.RemoveListener(levelController.LodNextLevel);
+        _button.onClick.RemoveListener(levelController.LoadNextLevel);
     }
 
     private void InitialiseSerializedFields()

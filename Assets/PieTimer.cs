@@ -18,8 +18,8 @@ public class PieTimer : MonoBehaviour
 
     private bool _alreadySetup;
 
-    private float _origninalFillAmount;
-    private Color _origninalColour;
+    private float _originalFillAmount;
+    private Color _originalColour;
 
     private Sequence _sequence;
 
@@ -90,14 +90,14 @@ public class PieTimer : MonoBehaviour
     {
         if (_alreadySetup)
         {
-            _image.fillAmount = _origninalFillAmount;
-            _image.color = _origninalColour;
+            _image.fillAmount = _originalFillAmount;
+            _image.color = _originalColour;
 
             return;
         }
 
-        _origninalFillAmount = _image.fillAmount;
-        _origninalColour = _image.color;
+        _originalFillAmount = _image.fillAmount;
+        _originalColour = _image.color;
 
         _alreadySetup = true;
     }

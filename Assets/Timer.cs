@@ -9,7 +9,7 @@ using UnityEngine;
 /// </summary>
 public class Timer
 {
-    public TimeSpan ElpasedTime => new TimeSpan(_ticks);
+    public TimeSpan ElapsedTime => new TimeSpan(_ticks);
 
     private bool _isPaused;
     private long _ticks;

@@ -32,7 +32,7 @@ public class TimerText : MonoBehaviour
             return;
         }
 
-        TimeSpan timeSpan = timer.ElpasedTime;
+        TimeSpan timeSpan = timer.ElapsedTime;
         // Shows minutes:seconds.milliseconds; Minutes wraps at 60, so an hour or more loses its
         // hours.
         _text.text = string.Format("{0:00}:{1:00}.{2:000}", timeSpan.Minutes, timeSpan.Seconds, timeSpan.Milliseconds);

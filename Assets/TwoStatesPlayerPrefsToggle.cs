@@ -51,7 +51,7 @@ public class TwoStatesPlayerPrefsToggle : MonoBehaviour
         {
             // Stored value 1 selects the gamepad/touch layout; with no saved key the default is
             // the keyboard option.
-            bool showControllerButtons = (1 == PlayerPrefs.GetInt(_playerPrefsKey, (int) eOption.KeyboardAndMouse));
+            bool showControllerButtons = ((int) eOption.GamepadAndTouch == PlayerPrefs.GetInt(_playerPrefsKey, (int) eOption.KeyboardAndMouse));
             _player = ReInput.players.GetPlayer(0);
 
             // Exactly one of the two custom controller maps (category 0, layout by eOption) is

@@ -94,7 +94,7 @@ internal static class GameScreen
                 + " propeller " + go.GetComponentInChildren<Propeller>().transform.localEulerAngles.z.ToString("0"));
         }
 
-        if (go.GetComponent<FolllowCamera>() != null)
+        if (go.GetComponent<FollowCamera>() != null)
         {
             Console.WriteLine("camera: " + Position(transform));
         }

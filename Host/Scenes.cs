@@ -84,7 +84,7 @@ internal static class Scenes
 
         GameObject mainCamera = Obj("Main Camera", null, new Vector3(0, 10, -10));
         mainCamera.AddComponent<Camera>();
-        Set(mainCamera.AddComponent<FolllowCamera>(), "_target", plane.transform);
+        Set(mainCamera.AddComponent<FollowCamera>(), "_target", plane.transform);
         CinemachineVirtualCamera virtualCamera = Obj("CM FollowCamera", null, new Vector3(0, 10, -10)).AddComponent<CinemachineVirtualCamera>();
 
         Ring[] rings = new Ring[ringPositions.Length];

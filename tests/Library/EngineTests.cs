@@ -299,7 +299,7 @@ namespace Tests.Library
             Assert.True(zone.Collider.isTrigger);
             var log = new List<string>();
             zone.OnTriggerEntered.AddListener((z, c) => log.Add("enter " + c.name));
-            zone.OnTriggerStayey.AddListener((z, c) => log.Add("stay"));
+            zone.OnTriggerStayed.AddListener((z, c) => log.Add("stay"));
             zone.OnTriggerExited.AddListener((z, c) => log.Add("exit"));
             zone.OnTriggerColliderStateChanged.AddListener((z, on) => log.Add(on ? "on" : "off"));
 

@@ -25,7 +25,7 @@ namespace VelraVel.Common.Runtime.Utils
 
         public TriggerEventHandler OnTriggerEntered => _onTriggerEnter;
 
-        public TriggerEventHandler OnTriggerStayey => _onTriggerStay;
+        public TriggerEventHandler OnTriggerStayed => _onTriggerStay;
 
         public TriggerEventHandler OnTriggerExited => _onTriggerExit;
 

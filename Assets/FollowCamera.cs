@@ -5,7 +5,7 @@ using UnityEngine;
 /// shows the final framing.
 /// </summary>
 [ExecuteInEditMode]
-public class FolllowCamera : MonoBehaviour
+public class FollowCamera : MonoBehaviour
 {
     [SerializeField]
     private Transform _target;
