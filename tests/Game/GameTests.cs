@@ -47,7 +47,7 @@ namespace Tests.Game
         private static float Number(Match plane, int group) => float.Parse(plane.Groups[group].Value);
 
         [Fact]
-        public void G1_start_shows_the_main_menu_with_three_lives_and_loads_the_ads()
+        public void Start_shows_the_main_menu_with_three_lives_and_loads_the_ads()
         {
             string screen = Host("")[0];
             Assert.Contains("scenes: MainMenu\n", screen);
@@ -57,7 +57,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G2_play_loads_level1_behind_the_loading_screen_then_counts_down_and_hands_over_the_plane()
+        public void Play_loads_level1_behind_the_loading_screen_then_counts_down_and_hands_over_the_plane()
         {
             string[] s = Host("press 0; press 0; wait 0.5; wait 2; wait 3; axis Horizontal 1; wait 1");
             Assert.Contains("scenes: MainMenu, Loading\n", s[1]);
@@ -73,7 +73,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G3_the_control_choice_is_saved_switches_the_maps_and_is_shown_next_run()
+        public void The_control_choice_is_saved_switches_the_maps_and_is_shown_next_run()
         {
             string prefs = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".json");
             string[] s = Host("press 1; click TouchControlsToggle; wait 2; wait 6; wait 6.5; click SaveButton", prefs);
@@ -96,7 +96,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G4_the_plane_steers_rolls_climbs_and_boosts_with_the_engine_clip()
+        public void The_plane_steers_rolls_climbs_and_boosts_with_the_engine_clip()
         {
             string[] s = Host(Play + "axis Horizontal 1; wait 1; axis Horizontal 0; axis Vertical 1; wait 1; axis Vertical 0; key Space down; wait 1");
             Match start = Plane(s[2]), steered = Plane(s[4]), climbed = Plane(s[7]), boosted = Plane(s[10]);
@@ -111,7 +111,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G5_passing_the_lit_ring_counts_down_and_lights_the_next()
+        public void Passing_the_lit_ring_counts_down_and_lights_the_next()
         {
             string[] s = Host(Play + "wait 2");
             Assert.Contains("text RingCount: 3", s[2]);
@@ -122,7 +122,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G6_the_last_ring_stops_the_plane_and_shows_the_time()
+        public void The_last_ring_stops_the_plane_and_shows_the_time()
         {
             string[] s = Host(Play + "wait 7; wait 2");
             Assert.Equal("Stopped", Plane(s[4]).Groups[1].Value);
@@ -132,7 +132,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G7_next_level_shows_an_interstitial_loads_level2_and_after_it_the_main_menu()
+        public void Next_level_shows_an_interstitial_loads_level2_and_after_it_the_main_menu()
         {
             string[] s = Host("press 0; wait 13; click NextLevelButton; ad close; wait 6; wait 4; axis Vertical 0.5; wait 1; " +
                               "axis Vertical 0; wait 6.5; click NextLevelButton; ad close; wait 3");
@@ -146,7 +146,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G8_retry_after_a_crash_takes_a_life_and_resets_the_level_with_an_ad_only_when_due()
+        public void Retry_after_a_crash_takes_a_life_and_resets_the_level_with_an_ad_only_when_due()
         {
             string[] s = Host(Play + "wait 2; " + Crash + "click RetryButton; ad close; wait 4.5; " + Crash + "click RetryButton");
             Assert.Contains("text RingCount: 2", s[3]);
@@ -167,7 +167,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G9_the_last_life_offers_a_rewarded_ad_that_gives_two_lives_when_watched()
+        public void The_last_life_offers_a_rewarded_ad_that_gives_two_lives_when_watched()
         {
             string[] s = Host(LastLife + "click SaveMeButton; ad watch");
             Assert.Contains("text LifeCount: 0", s[16]);
@@ -183,7 +183,7 @@ namespace Tests.Game
         [Theory]
         [InlineData("click SaveMeButton; ad close; wait 4")]
         [InlineData("wait 5; wait 3")]
-        public void G9_the_last_life_goes_to_the_main_menu_when_the_ad_is_closed_early_or_the_pie_runs_out(string commands)
+        public void The_last_life_goes_to_the_main_menu_when_the_ad_is_closed_early_or_the_pie_runs_out(string commands)
         {
             string[] s = Host(LastLife + commands);
             Assert.Contains("scenes: Loading, MainMenu\n", s.Last());
@@ -191,7 +191,7 @@ namespace Tests.Game
         }
 
         [Fact]
-        public void G10_the_shared_background_decor_turns()
+        public void The_shared_background_decor_turns()
         {
             string[] s = Host("press 0; wait 1; wait 0.5");
             string[] turns = s.Skip(2).Select(b => Regex.Match(b, @"decor Windmill: (\d+)°").Groups[1].Value).ToArray();

@@ -28,7 +28,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L3_game_start_loads_both_ads_with_the_test_devices()
+        public void AdmobAdsManager_loads_both_ads_on_game_start_with_the_test_devices()
         {
             AdsHost.NoFill = true;
             Ads.LoadInterstitial();
@@ -43,7 +43,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L3_shows_the_loaded_interstitial_and_reloads_it_on_close()
+        public void AdmobAdsManager_shows_the_loaded_interstitial_and_reloads_it_on_close()
         {
             Ads.ShowInterstitial();
             Assert.Equal("interstitial", AdsHost.OpenAd);
@@ -54,7 +54,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L3_reports_a_failed_load_and_shows_nothing_unloaded()
+        public void AdmobAdsManager_reports_a_failed_load_and_shows_nothing_unloaded()
         {
             string message = null;
             EventHandler<AdmobAdsFailedToLoadEventArgs> failed = (sender, e) => message = e.Message;
@@ -69,7 +69,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L7_MobileAds_Initialize_hands_the_app_id_to_the_client()
+        public void MobileAds_Initialize_hands_the_app_id_to_the_client()
         {
             MobileAds.Initialize("ca-app-pub-0000000000000000~0000000000");
             Assert.Equal("ca-app-pub-0000000000000000~0000000000", AdsHost.AppId);

@@ -77,7 +77,7 @@ namespace Tests.Library
             ExecuteEvents.Execute(go, new PointerEventData(null), ExecuteEvents.pointerClickHandler);
 
         [Fact]
-        public void L1_singleton_in_scene_keeps_one_across_loads_and_is_disposed_after_destruction()
+        public void Singleton_in_scene_keeps_one_across_loads_and_is_disposed_after_destruction()
         {
             EngineHost.RegisterScene(0, "A", () =>
             {
@@ -106,7 +106,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L1_singleton_missing_from_scene_is_created_on_a_new_object()
+        public void Singleton_missing_from_scene_is_created_on_a_new_object()
         {
             MyTestSingleton created = MyTestSingleton.Instance;
             Assert.Equal("My Test Singleton", created.name);
@@ -115,7 +115,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L2_default_resources_load_their_json_and_missing_ones_throw_or_are_null()
+        public void Default_resources_load_their_json_and_missing_ones_throw_or_are_null()
         {
             SceneCollection scenes = SceneCollection.Instance;
             Assert.Equal(new[] { 0, 1, 2 }, new int[] { scenes.MainMenuScene, scenes.LoadingScene, scenes.SharedBackgroundScene });
@@ -131,7 +131,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L5_joystick_drag_gives_a_clamped_value_moves_the_handle_and_hides()
+        public void Joystick_drag_gives_a_clamped_value_moves_the_handle_and_hides()
         {
             GameObject go = Inactive("Stick");
             var stick = go.AddComponent<Joystick>();
@@ -159,7 +159,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L5_switch_click_toggles_with_a_fade_that_ignores_time_scale()
+        public void Switch_click_toggles_with_a_fade_that_ignores_time_scale()
         {
             GameObject go = Inactive("Switch");
             var sw = go.AddComponent<Switch>();
@@ -186,7 +186,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L5_in_game_menu_closes_on_a_tap_outside_only_after_its_opening_frame()
+        public void In_game_menu_closes_on_a_tap_outside_only_after_its_opening_frame()
         {
             GameObject go = Inactive("Menu");
             var menu = go.AddComponent<TestMenu>();
@@ -212,7 +212,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L5_canvas_toggle_switches_its_group_at_once_without_an_animator()
+        public void Canvas_toggle_switches_its_group_at_once_without_an_animator()
         {
             GameObject go = Inactive("Panel");
             var toggle = go.AddComponent<CanvasToggle>();
@@ -229,7 +229,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L5_match_font_size_divides_the_best_fit_by_the_root_scale_rounding_up()
+        public void Match_font_size_divides_the_best_fit_by_the_root_scale_rounding_up()
         {
             var root = new GameObject("Canvas", typeof(RectTransform));
             root.AddComponent<Canvas>().scaleFactor = 2;
@@ -245,7 +245,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L5_unparent_and_follow_keeps_its_world_position_and_follows()
+        public void Unparent_and_follow_keeps_its_world_position_and_follows()
         {
             var parent = new GameObject("Player").transform;
             parent.position = new Vector3(10, 0, 0);
@@ -264,7 +264,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L5_layout_listener_reports_dimension_and_child_changes()
+        public void Layout_listener_reports_dimension_and_child_changes()
         {
             var go = new GameObject("Layout", typeof(RectTransform));
             var listener = go.AddComponent<LayoutListener>();
@@ -281,7 +281,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L6_trigger_zone_raises_enter_stay_exit_and_collider_state_changes_once()
+        public void Trigger_zone_raises_enter_stay_exit_and_collider_state_changes_once()
         {
             TriggerZone zone = null;
             Rigidbody body = null;
@@ -318,7 +318,7 @@ namespace Tests.Library
         }
 
         [Fact]
-        public void L6_system_event_raises_an_orientation_change_once_by_polling_even_when_paused()
+        public void System_event_raises_an_orientation_change_once_by_polling_even_when_paused()
         {
             EngineHost.SetDeviceOrientation(DeviceOrientation.Portrait);
             var changes = new List<DeviceOrientation>();

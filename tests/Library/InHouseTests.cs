@@ -1,4 +1,4 @@
-// L4: InHouseAdsManager and InHouseBanner against the promotion server, run in-process.
+// InHouseAdsManager and InHouseBanner against the promotion server, run in-process.
 using System;
 using System.Diagnostics;
 using System.IO;
